@@ -122,6 +122,7 @@ namespace KNmICHosWCF
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             pDataOUT = null;
+            Console.WriteLine("ProgramLogin " + pDataIN[0]);
             if (pDataIN.Length != 2 || !g_usuario.Equals(pDataIN[0]) || !g_clave.Equals(pDataIN[1]))
             {
                 pStError = "Usuario o clave no válidos";
