@@ -340,12 +340,16 @@ namespace KNmICHosBD
         }
         /// <summary>
         /// Must be called before any other member; every call goes through the channel created
-        /// here. A new channel replaces the old one without closing it.
+        /// here. The old channel is aborted before a new one replaces it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<KNmICHosBD.ServiceReference.IKNmICHosWCF>(valueA, valueB).Channel;
         }
         #endregion
