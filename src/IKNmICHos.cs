@@ -11,7 +11,7 @@ namespace KNmICHosBD
     [Guid("C6EEEEC0-97A2-4159-9F7C-D6D29E36EEE4")]
     public interface IKNmICHos
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// p_data_in must be an object[]. A result of 1 means the login failed, and p_txtError
         /// holds the reason.

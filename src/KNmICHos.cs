@@ -33,8 +33,8 @@ namespace KNmICHosBD
         /// <summary>
         /// Endpoint values kept from Set_Appserver so the channel can be rebuilt after a drop.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace KNmICHosBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA , g_valueB);
+            Set_Appserver(g_host , g_port);
             int vr;
             // ProgramLogin returns 0 on communication or timeout errors, so only a result of 1
             // stops the retry here; the caller then gets the service's error text.
@@ -342,15 +342,15 @@ namespace KNmICHosBD
         /// Must be called before any other member; every call goes through the channel created
         /// here. The old channel is aborted before a new one replaces it.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<KNmICHosBD.ServiceReference.IKNmICHosWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<KNmICHosBD.ServiceReference.IKNmICHosWCF>(host, port).Channel;
         }
         #endregion
         #region Disquewrappers
