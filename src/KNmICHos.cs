@@ -99,7 +99,7 @@ namespace KNmICHosBD
                     return datosRetorno;
                 }
             }
-            catch (System.TimeoutException)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 datosRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -176,7 +176,7 @@ namespace KNmICHosBD
                 Params = "";
                 return datosReturn;
             }
-            catch (System.TimeoutException)
+            catch (TimeoutException)
             {
                 InicializaServer();
 
@@ -350,7 +350,7 @@ namespace KNmICHosBD
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<KNmICHosBD.ServiceReference.IKNmICHosWCF>(host, port).Channel;
+            com = new ServiceWrapper<IKNmICHosWCF>(host, port).Channel;
         }
         #endregion
         #region Disquewrappers
