@@ -145,7 +145,7 @@ namespace KNmICHosBD
             object[] arrParams;
             // The service contract takes object[] for Params, so a single value is wrapped in a
             // one-element array; an array is passed through as it stands.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 arrParams = (object[])Params;
             else
             {
