@@ -45,11 +45,9 @@ namespace KNmICHosBD
         private void InicializaServer()
         {
             Set_Appserver(g_host , g_port);
-            int vr;
             // ProgramLogin returns 0 on communication or timeout errors, so only a result of 1
             // stops the retry here; the caller then gets the service's error text.
-            vr = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (vr == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
@@ -550,8 +548,7 @@ namespace KNmICHosBD
             try
             {
                 object[] pData = (object[])pDataIN;
-                int retorno = com.GenerarRMT(pData);
-                return retorno;
+                return com.GenerarRMT(pData);
             }
             catch (FaultException x)
             {
