@@ -351,7 +351,7 @@ namespace KNmICHosBD
             com = new ServiceWrapper<IKNmICHosWCF>(host, port).Channel;
         }
         #endregion
-        #region Disquewrappers
+        #region IDisposable Members
 
         private void OnChannelFaulted(object sender, EventArgs e)
         {
